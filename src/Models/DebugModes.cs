@@ -1,0 +1,4 @@
+namespace IcarosConfig.Models
+{
+    public enum DebugModes { ThumbnailViaIcaros, ThumbnailViaExplorer, PropertiesViaIcaros, PropertiesViaExplorer }
+}

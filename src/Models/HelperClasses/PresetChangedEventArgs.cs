@@ -1,0 +1,8 @@
+using System;
+
+namespace IcarosConfig.Models.HelperClasses
+{
+    public class PresetChangedEventArgs : EventArgs
+    {
+    }
+}
