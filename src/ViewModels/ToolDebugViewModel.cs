@@ -313,6 +313,8 @@ namespace IcarosConfig.ViewModels
 
             // Get method arguments
             int i = DebugFiles.IndexOf(state.file);
+            if (i < 0)
+                return;
             var debugFile = DebugFiles[i];
 
             if (UseAutoScrolling && ((ProcessStatus)state.result.DebugState) == ProcessStatus.Pending)
@@ -406,7 +408,7 @@ namespace IcarosConfig.ViewModels
                     {
                         DebugMode = this.DebugMode,
                         TestThumbSize = this.TestThumbSize,
-                        debugFiles = this.SelectedFiles,
+                        debugFiles = this.SelectedFiles.ToList(),
                         skipCache = SkipExplorerCache()
                     });
 

@@ -16,7 +16,13 @@ namespace IcarosConfig.Views
             InitializeComponent();
             Modes.ItemsSource = Enum.GetValues(typeof(DebugModes));
             ThumbSizes.ItemsSource = Enum.GetValues(typeof(ThumbSizeCx));
-            DataContextChanged += (sender, e) => ((INotifyPropertyChanged)e.NewValue).PropertyChanged += OnViewModelChanged;
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.OldValue is INotifyPropertyChanged oldModel)
+                    oldModel.PropertyChanged -= OnViewModelChanged;
+                if (e.NewValue is INotifyPropertyChanged newModel)
+                    newModel.PropertyChanged += OnViewModelChanged;
+            };
         }
 
         private ToolDebugViewModel ViewModel
