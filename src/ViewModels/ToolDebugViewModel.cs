@@ -172,7 +172,7 @@ namespace IcarosConfig.ViewModels
             this.UseAutoScrolling = true;
             this.SubDirDepth = 1;
             this.DetailsPanelHeight = 0;
-            this.TipAutoScroll = TranslationManager.Instance.Translate("tipAutoScrollOn") as string;
+            this.TipAutoScroll = TranslationManager.Instance.Translate("tipAutoScrollOn");
             this.TipThumbPreview = null;
             this.TxtKeyRunAllButton = "btnRunAllTest";
 
@@ -261,7 +261,7 @@ namespace IcarosConfig.ViewModels
 
                 // Get thumbnails
                 dtc.Filename = debugFile.Filename;
-                dtc.Offset = (float)this.settings.Offset / 100.0f;
+                dtc.Offset = this.settings.Offset / 100.0f;
                 dtc.Timestamp = (ulong)(this.settings.PreferTime ? this.settings.TimeOffset : 0L);
 
                 var hr = thumbnailFunc(dtc, out errorResult);
@@ -365,7 +365,7 @@ namespace IcarosConfig.ViewModels
             else if (e.PropertyName.Equals("UseAutoScrolling"))
             {
                 string key = this.UseAutoScrolling ? "tipAutoScrollOn" : "tipAutoScrollOff";
-                this.TipAutoScroll = TranslationManager.Instance.Translate(key) as string;
+                this.TipAutoScroll = TranslationManager.Instance.Translate(key);
             }
         }
 
@@ -434,7 +434,7 @@ namespace IcarosConfig.ViewModels
             if (ofdViewModel == null)
             {
                 ofdViewModel = new OpenFileDialogViewModel();
-                ofdViewModel.Title = TranslationManager.Instance.Translate("dlgAddDir") as string;
+                ofdViewModel.Title = TranslationManager.Instance.Translate("dlgAddDir");
             }
 
             var result = this.dialogs.ShowOpenFileDialog(null, ofdViewModel);
@@ -463,7 +463,7 @@ namespace IcarosConfig.ViewModels
         }
         void ClearAllFiles(object parameter)
         {
-            var result = this.dialogs.ShowMessageBox(this, TranslationManager.Instance.Translate("dlgClearLocs") as string, TranslationManager.Instance.Translate("dlgcptConf") as string, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
+            var result = this.dialogs.ShowMessageBox(this, TranslationManager.Instance.Translate("dlgClearLocs"), TranslationManager.Instance.Translate("dlgcptConf"), MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
 
             if (result == MessageBoxResult.Yes)
                 (parameter as ObservableCollection<DebugFile>).Clear();
@@ -523,7 +523,7 @@ namespace IcarosConfig.ViewModels
             if (ItemSelected?.ThumbResult?.Thumbnail != null)
             {
                 var g = ItemSelected.ThumbResult;
-                this.TipThumbPreview = String.Format(TranslationManager.Instance.Translate("tipThumbPreview") as string, g.Thumbnail.PixelWidth, g.Thumbnail.PixelHeight);
+                this.TipThumbPreview = String.Format(TranslationManager.Instance.Translate("tipThumbPreview"), g.Thumbnail.PixelWidth, g.Thumbnail.PixelHeight);
             }
         }
         #endregion
