@@ -183,7 +183,7 @@ namespace IcarosConfig.ViewModels
             RefreshSelectedCommand = new RelayCommand((obj) => RefreshSelected(obj));
 
             AddFileCommand = new RelayCommand((obj) => AddFile(obj));
-            RemoveFileCommand = new RelayCommand((obj) => RemoveFile(obj), (obj) => CanRemoveLocation(obj));
+            RemoveFileCommand = new RelayCommand((obj) => RemoveFile(obj), (obj) => CanRemoveFile(obj));
             ClearFilesCommand = new RelayCommand((obj) => ClearAllFiles(obj), (obj) => CanClearFiles(obj));
 
             IncLvlValueCommand = new RelayCommand((obj) => ModifyLevelValue(obj), (obj) => this.SubDirDepth < 9);
@@ -218,10 +218,10 @@ namespace IcarosConfig.ViewModels
             // Get method arguments
             var debugFiles = arg.debugFiles;
 
-            ThumbSizeCx p = arg.TestThumbSize;
+            ThumbSizeCx thumbSize = arg.TestThumbSize;
             bool skipCache = arg.skipCache;
 
-            var dtc = new DebugThumbContext { ThumbSize = p.ToCxSize(), SkipCache = skipCache };
+            var dtc = new DebugThumbContext { ThumbSize = thumbSize.ToCxSize(), SkipCache = skipCache };
 
             switch (arg.DebugMode)
             {
@@ -448,7 +448,7 @@ namespace IcarosConfig.ViewModels
             }
         }
 
-        bool CanRemoveLocation(object parameter)
+        bool CanRemoveFile(object parameter)
         {
             return (parameter as IList).Count > 0;
         }
@@ -522,8 +522,8 @@ namespace IcarosConfig.ViewModels
         {
             if (ItemSelected?.ThumbResult?.Thumbnail != null)
             {
-                var g = ItemSelected.ThumbResult;
-                this.TipThumbPreview = String.Format(TranslationManager.Instance.Translate("tipThumbPreview"), g.Thumbnail.PixelWidth, g.Thumbnail.PixelHeight);
+                var thumbResult = ItemSelected.ThumbResult;
+                this.TipThumbPreview = String.Format(TranslationManager.Instance.Translate("tipThumbPreview"), thumbResult.Thumbnail.PixelWidth, thumbResult.Thumbnail.PixelHeight);
             }
         }
         #endregion
