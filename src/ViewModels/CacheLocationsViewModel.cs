@@ -143,8 +143,7 @@ namespace IcarosConfig.ViewModels
             {
                 if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
                 {
-                    var il = new IndexLocation(path, defThumbSize, true, 2L);
-                    addingList.Add(il);
+                    addingList.Add(new IndexLocation(path, defThumbSize, true, 2L));
                 }
             }
         }

@@ -378,14 +378,12 @@ namespace IcarosConfig.ViewModels
         {
             if(worker.IsBusy == false)
             {
-                var records = CollectionView.View.Cast<DebugFile>().ToList();
-
                 worker.RunWorkerAsync(
                     new
                     {
                         DebugMode = this.DebugMode,
                         TestThumbSize = this.TestThumbSize,
-                        debugFiles = records,
+                        debugFiles = CollectionView.View.Cast<DebugFile>().ToList(),
                         skipCache = SkipExplorerCache()
                     });
 
@@ -534,8 +532,7 @@ namespace IcarosConfig.ViewModels
 
             foreach (var fn in dropArgs.Files)
             {
-                var df = new DebugFile(fn);
-                this.DebugFiles.Add(df);
+                this.DebugFiles.Add(new DebugFile(fn));
             }
         }
 
